@@ -57,6 +57,7 @@ namespace AutoMate.Plugins.UI {
 				foreach (PluginPresentationAttribute att in atts) {
 					if (att.Ui != null && att.Ui.IsSubclassOf(typeof(UiEngine))) {
 						this.Engine = (UiEngine)Activator.CreateInstance(att.Ui);
+						this.Engine.Presentation = this;
 						break;
 						}
 					}
@@ -442,10 +443,10 @@ namespace AutoMate.Plugins.UI {
         }
 
         public string LaunchExpressionBuilder(string expression) {
-            string answer;
+            string answer = expression;
             if (this.Callback == null )
                 return null;
-            var ret = this.Callback.ShowExpressionBuilder(expression, out answer);
+            var ret = this.Callback.ShowExpressionBuilder(expression, ref answer);
             if (ret != 1)
                 return null;
             return answer;
@@ -464,10 +465,10 @@ namespace AutoMate.Plugins.UI {
         }
 
         public string GetArrayDefinition(string expression) {
-            string answer;
+            string answer = expression;
             if (this.Callback == null)
                 return null;
-            var ret = this.Callback.ShowExpressionBuilder(expression, out answer);
+            var ret = this.Callback.ShowExpressionBuilder(expression, ref answer);
             if (ret != 1)
                 return null;
             return string.Format("%{0}%", answer);

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Text;
-using AutoMate.ActionPlugin.Interpreter;
 using AutoMate.Plugins.UI.WPF;
 using AutoMate.Resources.Plugins;
 

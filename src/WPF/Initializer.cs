@@ -2,10 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using AM10ActionPluginTemplate;
 using System.Windows.Threading;
 using ActiproSoftware.Windows.Themes;
-using ActiproSoftware.Windows;
 using System.Runtime.InteropServices;
 
 namespace AutoMate.Plugins.UI.WPF {

@@ -1,5 +1,4 @@
 using System;
-using AM10ActionPluginTemplate;
 using System.Windows.Threading;
 using ActiproSoftware.Windows.Themes;
 using System.Windows;

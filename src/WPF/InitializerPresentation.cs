@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Runtime.InteropServices;
-using AM10ActionPluginTemplate;
 
 namespace AutoMate.Plugins.UI.WPF {
     [ComVisible(false)]

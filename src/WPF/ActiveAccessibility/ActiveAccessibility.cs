@@ -43,6 +43,11 @@ namespace AutoMate.Plugins.UI.WPF.ActiveAccessibility
 		}
 	}
 
+	[ComVisible(false)]
+	public class ObjectSelectionStartedEventArgs : EventArgs
+	{
+	}
+
 	#endregion //AAUI Delegates
 
 }

@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using System.Windows;
 using AutoMate.Utilities;
-using AutoMate.Utilities.Extensions;
 using JetBrains.Annotations;
 
 namespace AutoMate.Plugins.UI.WPF.Behaviors
