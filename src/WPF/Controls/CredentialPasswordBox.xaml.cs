@@ -31,9 +31,18 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 				 typeof(CredentialPasswordBox),
 			   new FrameworkPropertyMetadata(false));
 
+		/// <summary>
+		/// Holds what the Password property gives, kept in step with the inner box and the chosen
+		/// credential both ways; its change raises PasswordChanged.
+		/// </summary>
+		public static readonly DependencyProperty PasswordProperty = DependencyProperty.Register("Password",
+			typeof(string), typeof(CredentialPasswordBox), new FrameworkPropertyMetadata(string.Empty, OnPasswordChanged));
+
 		private static void OnPasswordChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
 		{
 			CredentialPasswordBox maskedBox = (CredentialPasswordBox)obj;
+			if (maskedBox.Password != (string)args.NewValue)
+				maskedBox.Password = (string)args.NewValue;
 
 			RoutedPropertyChangedEventArgs<string> newArgs = new RoutedPropertyChangedEventArgs<string>(
 															(string)args.OldValue, (string)args.NewValue,
@@ -93,6 +102,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 			};
 			pwBox.PasswordChanged += (s, e) => {
 				ClearValidationError();
+				SetValue(PasswordProperty, Password);
 			};
 		}
 
@@ -254,6 +264,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 
 			ClearValidationError();
 			pwBox.Password = string.Empty;
+			SetValue(PasswordProperty, Password);
 			btnLaunchCredentials.IsPopupOpen = false;
 		}
 

@@ -15,11 +15,19 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 																			   RoutingStrategy.Bubble,
 																			   typeof( RoutedPropertyChangedEventHandler<String> ),
 																			   typeof( PasswordBox ) );
+		/// <summary>
+		/// Kept in step with the inner box both ways; its change raises PasswordChanged.
+		/// </summary>
+		public static readonly DependencyProperty PasswordProperty = DependencyProperty.Register( "Password", typeof( String ),
+																			   typeof( PasswordBox ),
+																			   new FrameworkPropertyMetadata( String.Empty, OnPasswordChanged ) );
 		private bool failedValidation = false;
 
 		private static void OnPasswordChanged( DependencyObject obj, DependencyPropertyChangedEventArgs args )
 		{
 			PasswordBox pwd = (PasswordBox)obj;
+			if( pwd.pwBox.Password != (string)args.NewValue )
+				pwd.pwBox.Password = (string)args.NewValue;
 			RoutedPropertyChangedEventArgs<String> e = new RoutedPropertyChangedEventArgs<string>( (string)args.OldValue, (string)args.NewValue, PasswordChangedEvent );
 			pwd.OnPasswordChanged( e );
 		}
@@ -29,7 +37,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 			InitializeComponent();
 			this.GotFocus += delegate( object s, RoutedEventArgs e ) { if( !e.Handled ) { this.pwBox.Focus(); e.Handled = true; } };
 			this.pwBox.LostFocus += delegate { ClearValidationError(); };
-			this.pwBox.PasswordChanged += delegate { ClearValidationError(); };
+			this.pwBox.PasswordChanged += delegate { ClearValidationError(); SetValue( PasswordProperty, pwBox.Password ); };
 		}
 
 		public String Password
