@@ -13,14 +13,8 @@ namespace AutoMate.Plugins.UI.Tests
         private const string ConnectStep = "<AMDB ACTIVITY=\"connect\" SESSION=\"Orders\" />";
         private readonly HostCallback host = new HostCallback();
 
-        private T Load<T>(HostCallback callback = null) where T : TestPresentation, new()
-        {
-            var presentation = new T();
-            IAM10GUI gui = presentation;
-            gui.pCallbackGUI = callback ?? host;
-            gui.Initialize("AMDB");
-            return presentation;
-        }
+        private T Load<T>(HostCallback callback = null) where T : TestPresentation, new() =>
+            TestPresentation.Load<T>(callback ?? host);
 
         [Fact]
         public void InitializeCreatesEngineAndPresentationsAndRegistersDefaultEditors()

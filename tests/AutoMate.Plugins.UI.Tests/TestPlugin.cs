@@ -82,6 +82,16 @@ namespace AutoMate.Plugins.UI.Tests
     {
         public TestEngine UsedEngine { get; set; }
 
+        /// <summary>Loads the presentation as the host does.</summary>
+        public static T Load<T>(AutoMate.Host.HostCallback host) where T : TestPresentation, new()
+        {
+            var presentation = new T();
+            Interop.AM10ActionPluginTemplate.IAM10GUI gui = presentation;
+            gui.pCallbackGUI = host;
+            gui.Initialize("AMDB");
+            return presentation;
+        }
+
         public DbPresentation Db => (DbPresentation)GetActionPresentation(Info.GetAction("AMDB"));
     }
 
