@@ -41,6 +41,9 @@ namespace AutoMate.Plugins.Types
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>The combo shows its joined text for whichever item is selected.</summary>
+        public override string ToString() => Text;
     }
 
     /// <summary>One row of a two-column grid: a name and its value.</summary>
@@ -90,7 +93,7 @@ namespace AutoMate.Constructs.v11.Json
         Value = 1,
         Object = 2,
         All = Value | Object,
-        ParentName = 4,
+        ParentName = All | 4,
     }
 
     public enum JsonPickerMode

@@ -145,6 +145,19 @@ namespace AutoMate.Plugins.UI.Tests
             Assert.Equal("person@7", requested);
         }
 
+        [Fact]
+        public void NextAfterARefreshSearchesTheNewTree()
+        {
+            viewer.RefreshJsonClientRequested += (name, handle) => viewer.LoadContext(new JsonClient(), false);
+            Search("ann", "Forward", 1);
+
+            viewer.RefreshCommand.Execute(null);
+            viewer.FindNextCommand.Execute("Forward");
+
+            Assert.Same(Node("name"), viewer.SearchTarget);
+            Assert.True(viewer.SearchTarget.IsHighlighted);
+        }
+
         [Theory]
         [InlineData(true, 1)]
         [InlineData(false, 2)]

@@ -187,6 +187,7 @@ namespace AutoMate.Plugins.UI.WPF.Dialogs.Json.ViewModels
         public void LoadContext(IJsonClient jsonClient, bool sessionNotFound)
         {
             Children.Clear();
+            SearchTarget = null;// the old tree's target is gone with it
             RootTokenName = String.Empty;
             ErrorLevel = 0;
             if (jsonClient != null)
