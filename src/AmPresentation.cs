@@ -126,7 +126,8 @@ namespace AutoMate.Plugins.UI {
 					}
 				} //End foreach (presenter in presenters)
 
-			Engine.Initialize();
+			if (Engine != null)
+				Engine.Initialize();
 		}
 
 
@@ -223,7 +224,8 @@ namespace AutoMate.Plugins.UI {
                     break;
             }
             if (bmp != null)
-                ret = bmp.GetHbitmap().ToInt32();
+                using (bmp)
+                    ret = bmp.GetHbitmap().ToInt32();
             return ret;
         }
 

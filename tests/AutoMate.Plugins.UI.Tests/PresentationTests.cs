@@ -109,6 +109,7 @@ namespace AutoMate.Plugins.UI.Tests
         public void ShowFormWithoutAnEngineDoesNothing()
         {
             IAM10GUI gui = new NoEnginePresentation();
+            gui.Initialize("AMDB");
 
             Assert.False(gui.ShowForm(0, ConnectStep, true, out var newStep, out _));
             Assert.Equal(ConnectStep, newStep);

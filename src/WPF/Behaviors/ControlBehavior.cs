@@ -339,7 +339,7 @@ namespace AutoMate.Plugins.UI.WPF.Behaviors
         {
             if (d is PresentationBase)
             {
-                if (!(e.NewValue is bool))
+                if (!(e.NewValue is bool) || !(bool)e.NewValue)
                     return;
 
                 var presentationBaseControl = d as PresentationBase;

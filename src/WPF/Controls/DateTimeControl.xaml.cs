@@ -30,14 +30,15 @@ namespace AutoMate.Plugins.UI.WPF.Controls
         public void AddExpression(string name, string expression)
         {
             string temp;
-            if (m_Expressions.TryGetValue(name, out temp))
+            bool known = m_Expressions.TryGetValue(name, out temp);
+            if (known)
                 m_Expressions.Remove(name);
 
             if (name.Equals("-"))
             {
                 this.contextMenu.Items.Add(new Separator());
             }
-            else
+            else if (!known)
             {
                 this.contextMenu.Items.Add(name);
             }   

@@ -23,7 +23,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 		}
 
 		public static readonly DependencyProperty MaxDropDownHeightProperty = DependencyProperty.Register("MaxDropDownHeight", typeof(double), typeof(MultiSelectComboBox),
-				new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+				new FrameworkPropertyMetadata((d, e) => ((MultiSelectComboBox)d).multiSelectCombo.MaxDropDownHeight = (double)e.NewValue));
 
 		public double MaxDropDownHeight
 		{
@@ -59,7 +59,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 		{
 			// Selected display names joined with ", ", e.g. "A, B". An empty string when nothing
 			// is selected.
-			multiSelectCombo.Text = string.Join(", ", ItemsSource.Where(i => i.IsSelected).Select(i => i.DisplayName));
+			multiSelectCombo.Text = string.Join(", ", (ItemsSource ?? Enumerable.Empty<MultiSelectComboBoxItem>()).Where(i => i.IsSelected).Select(i => i.DisplayName));
 			// Text is set through the type name, so it holds the text of whichever instance
 			// updated it last.
 			MultiSelectComboBoxItem.Text = multiSelectCombo.Text;
@@ -73,7 +73,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 				SelectedItems = new ObservableCollection<MultiSelectComboBoxItem>();
 
 			SelectedItems.Clear();
-			foreach (var item in ItemsSource)
+			foreach (var item in ItemsSource ?? Enumerable.Empty<MultiSelectComboBoxItem>())
 			{
 				if (item.IsSelected)
 					SelectedItems.Add(item);

@@ -180,8 +180,9 @@ namespace AutoMate.Plugins.UI.WPF.Converters
             if (parameterString == null)
                 return DependencyProperty.UnsetValue;
 
-            // Any ConvertBack call returns the parameter's enum value, whether the bool is true or
-            // false.
+            // Only false names a value, the parameter's; true leaves the source as it is.
+            if (!(value is bool) || (bool)value)
+                return System.Windows.Data.Binding.DoNothing;
             return Enum.Parse(targetType, parameterString);
         }
     }

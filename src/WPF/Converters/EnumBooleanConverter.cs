@@ -25,7 +25,9 @@ namespace AutoMate.Plugins.UI.WPF.Converters {
 			if (parameterString == null)
 				return DependencyProperty.UnsetValue;
 
-			// Whatever value comes back, the result is always the member named by the parameter.
+			// Only a checked control names a value; an unchecked one leaves the source as it is.
+			if (!(value is bool) || !(bool)value)
+				return Binding.DoNothing;
 			return Enum.Parse(targetType, parameterString);
 		}
 	}

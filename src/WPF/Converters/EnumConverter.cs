@@ -49,13 +49,15 @@ namespace AutoMate.Plugins.UI.WPF.Converters
 
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			// Depends on the dictionaries built by Items, so Items must be read before the first
-			// conversion.
+			if (mDisplayValues == null)
+				InitializeDisplayNames();
 			return mDisplayValues[value];
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
+			if (mReverseValues == null)
+				InitializeDisplayNames();
 			return mReverseValues[value];
 		}
 

@@ -19,6 +19,7 @@ namespace AutoMate.Plugins.UI.WPF.Converters
             MemoryStream stream = new MemoryStream();
             // The icon goes through PNG so that WPF can decode it with its transparency intact.
             bitmap.Save(stream, ImageFormat.Png);
+            bitmap.Dispose();
             stream.Seek(0, SeekOrigin.Begin);
             PngBitmapDecoder decoder = new PngBitmapDecoder(stream,
                                                     BitmapCreateOptions.None, BitmapCacheOption.Default);
