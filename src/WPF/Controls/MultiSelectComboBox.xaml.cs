@@ -85,7 +85,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 			// An item is selected only when some element Equals its Value. T must match Value's
 			// runtime type, since a boxed int never equals a long. An empty list clears every
 			// item.
-			foreach (var item in ItemsSource)
+			foreach (var item in ItemsSource ?? Enumerable.Empty<MultiSelectComboBoxItem>())
 				item.IsSelected = items.Any(i => i.Equals(item.Value));
 			SetText();
 			SetSelectedItemsProperty();
