@@ -29,10 +29,7 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 
         public void AddExpression(string name, string expression)
         {
-            string temp;
-            bool known = m_Expressions.TryGetValue(name, out temp);
-            if (known)
-                m_Expressions.Remove(name);
+            bool known = m_Expressions.Remove(name);
 
             if (name.Equals("-"))
             {
