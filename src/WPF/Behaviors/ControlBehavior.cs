@@ -208,18 +208,18 @@ namespace AutoMate.Plugins.UI.WPF.Behaviors
                     return container as TreeViewItem;
                 }
 
-                bool flag = true;
+                bool wasExpanded = true;
                 if (container is TreeViewItem)
                 {
-                    flag = ((TreeViewItem)container).IsExpanded;
-                    if (!flag)
+                    wasExpanded = ((TreeViewItem)container).IsExpanded;
+                    if (!wasExpanded)
                     {
                         container.SetValue(TreeViewItem.IsExpandedProperty, true);
                     }
                 }
                 container.ApplyTemplate();
 
-                var itemsHostPanel = (Panel)WPFHelper.FindItemsHost(container);
+                var itemsHostPanel = WPFHelper.FindItemsHost(container);
                 var children = itemsHostPanel.Children;
                 // A virtualizing panel only creates containers for realised indices. This delegate
                 // forces index i into view so ContainerFromIndex can return it. It is null when
@@ -254,7 +254,7 @@ namespace AutoMate.Plugins.UI.WPF.Behaviors
                     }
                 }
                 
-                if (container is TreeViewItem && !flag && ((TreeViewItem)container).IsExpanded)
+                if (container is TreeViewItem && !wasExpanded && ((TreeViewItem)container).IsExpanded)
                 {
                     container.SetValue(TreeViewItem.IsExpandedProperty, false);
                 }
