@@ -40,15 +40,15 @@ namespace AutoMate.Plugins.UI.WPF.Controls
 
 		private static void OnPasswordChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
 		{
-			CredentialPasswordBox maskedBox = (CredentialPasswordBox)obj;
-			if (maskedBox.Password != (string)args.NewValue)
-				maskedBox.Password = (string)args.NewValue;
+			CredentialPasswordBox passwordBox = (CredentialPasswordBox)obj;
+			if (passwordBox.Password != (string)args.NewValue)
+				passwordBox.Password = (string)args.NewValue;
 
 			RoutedPropertyChangedEventArgs<string> newArgs = new RoutedPropertyChangedEventArgs<string>(
 															(string)args.OldValue, (string)args.NewValue,
 															PasswordChangedEvent);
 
-			maskedBox.OnPasswordChanged(newArgs);
+			passwordBox.OnPasswordChanged(newArgs);
 		}
 
 		public bool IsCredentialSelected
