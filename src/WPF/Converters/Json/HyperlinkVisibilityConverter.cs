@@ -14,13 +14,13 @@ namespace AutoMate.Plugins.UI.WPF.Converters.Json
 			{
 				// False only for a parentless token in ParentName mode, which hides the link on
 				// the root there.
-				var isRootToken = jsonViewerViewModel.SelectType != JsonSelectType.ParentName || jTokenViewModel.Token.Parent != null;
+				var isNotParentNameRoot = jsonViewerViewModel.SelectType != JsonSelectType.ParentName || jTokenViewModel.Token.Parent != null;
 
-				// & binds tighter than &&, so this reads (Picker mode & isRootToken) && flag
+				// & binds tighter than &&, so this reads (Picker mode & isNotParentNameRoot) && flag
 				// match.
 				return jsonViewerViewModel.PickerMode == JsonPickerMode.Picker 
 					
-					& isRootToken
+					& isNotParentNameRoot
 
 					&& jsonViewerViewModel.SelectType.HasFlag(jTokenViewModel.SelectType);
 			}
