@@ -9,7 +9,7 @@ using System.Windows.Threading;
 namespace AutoMate.Plugins.UI.WPF.Dialogs.Json
 {
     /// <summary>
-    /// Interaction logic for JsonViewer.xaml
+    /// Interaction logic for JsonViewerView.xaml
     /// </summary>
     public partial class JsonViewerView : PresentationBase
     {
@@ -40,12 +40,12 @@ namespace AutoMate.Plugins.UI.WPF.Dialogs.Json
             TreeViewItem item = WPFHelper.GetParentDependencyObjectFromVisualTree(e.OriginalSource as DependencyObject, typeof(TreeViewItem)) as TreeViewItem;
             if (item != null)
             {
-                JTokenViewModel in_item = item.DataContext as JTokenViewModel;
-                if (in_item != null)
+                JTokenViewModel viewModel = item.DataContext as JTokenViewModel;
+                if (viewModel != null)
                 {
                     // JToken.ToString() gives indented JSON, so the copy includes the node's
                     // children.
-                    Clipboard.SetText(in_item.Token.ToString());
+                    Clipboard.SetText(viewModel.Token.ToString());
                 }
             }
         }
