@@ -86,21 +86,21 @@ namespace AutoMate.Plugins.UI {
 								//	presentation. This way we can have subclassed activity editor
 								//	forms that have custom added controls.
 								var attr = type.GetCustomAttributes(typeof(ExternalEditorReferenceAttribute), false);
-								foreach (ExternalEditorReferenceAttribute att2 in attr) {
-									var at = att2.Editor;
-									var att3 = at.GetCustomAttributes(
+								foreach (ExternalEditorReferenceAttribute editorRef in attr) {
+									var editorType = editorRef.Editor;
+									var editorAtts = editorType.GetCustomAttributes(
 										typeof(ActivityPresentationAttribute), false);
-                                    if ((att3 == null) || (att3.Length < 1))
+                                    if ((editorAtts == null) || (editorAtts.Length < 1))
                                         continue;
-									var att4 = (ActivityPresentationAttribute)att3[0];
-									if (att4.EditorView != ActivityEditorView.Default)
+									var editorAtt = (ActivityPresentationAttribute)editorAtts[0];
+									if (editorAtt.EditorView != ActivityEditorView.Default)
 										continue;
-									var actType = att4.Presents;
+									var actType = editorAtt.Presents;
 									var activity = base.Info.FindActivity(actType);
 									if (activity != null) {
 										if (mActionPres.ContainsKey(activity.Action)) {
 											var actPres = mActionPres[activity.Action];
-											actPres.AddEditor(activity, att2.Editor);
+											actPres.AddEditor(activity, editorRef.Editor);
 											}
 										}
 									}
@@ -353,10 +353,10 @@ namespace AutoMate.Plugins.UI {
         public IEnumerable<KeyValuePair<string, string>> GetManagedTasks() {
             if (this.Callback == null)
                 return null;
-            var temp = this.Callback.GetManagedTaskList();
+            var taskList = this.Callback.GetManagedTaskList();
             var ret = new List<KeyValuePair<string, string>>();
-            if (temp != null) {
-                var rows = temp.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            if (taskList != null) {
+                var rows = taskList.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
                 var delim = new [] {','};
                 ret.AddRange(from pair in rows
                              select pair.Split(delim, 2) into kv
@@ -371,8 +371,7 @@ namespace AutoMate.Plugins.UI {
             string names = null;
             if (this.Callback == null || (names = this.Callback.GetVariableList()) == null)
                 return new string[] { };
-            var sa = names.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            return sa;
+            return names.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         public IEnumerable<string> GetLabels() {
@@ -380,8 +379,7 @@ namespace AutoMate.Plugins.UI {
             if (this.Callback == null || string.IsNullOrEmpty(
                     labels = this.Callback.GetLabelList()))
                 return new string[] { };
-            var la = labels.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            return la;
+            return labels.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         public IEnumerable<string> GetTaskFuntions() {
@@ -389,8 +387,7 @@ namespace AutoMate.Plugins.UI {
             if (this.Callback == null || string.IsNullOrEmpty(
                     functionNames = this.Callback.GetTaskFunctionNames()))
                 return new string[] { };
-            var fna = functionNames.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            return fna;
+            return functionNames.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         internal IEnumerable<string> GetSessionNames(string ActionName) {
@@ -398,8 +395,7 @@ namespace AutoMate.Plugins.UI {
             if (this.Callback == null || string.IsNullOrEmpty(
                 sessionNameList = this.Callback.GetSessionNames(ActionName)))
                 return new string[] { };
-            var sna = sessionNameList.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-            return sna;
+            return sessionNameList.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         internal bool RegisterSessionName(string key, string value) {
@@ -417,14 +413,12 @@ namespace AutoMate.Plugins.UI {
             if (this.Callback == null || string.IsNullOrEmpty(
                 typeDefinitionNameList = this.Callback.GetTypeDefinitionNames()))
                 return new string[] { };
-            var tdna = typeDefinitionNameList.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            return tdna;
+            return typeDefinitionNameList.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         internal string GetTypeDefinition(string key) {
             if (this.Callback == null) return null;
-            var ret = this.Callback.GetTypeDefinition(key);
-            return ret; 
+            return this.Callback.GetTypeDefinition(key);
         }
 
         internal bool DoesTypeDefinitionExist(string key) {
