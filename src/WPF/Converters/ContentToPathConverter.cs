@@ -35,9 +35,9 @@ namespace AutoMate.Plugins.UI.WPF.Converters {
 						Point3 = new System.Windows.Point(cw+ch * 1.3, 0),
 						IsStroked = true});
 		    // The figure starts at (1, 0) and is left open, so no top edge is drawn.
-		    PathFigure returnValue = new PathFigure(new System.Windows.Point(1, 0.0), psc, false);
+		    PathFigure figure = new PathFigure(new System.Windows.Point(1, 0.0), psc, false);
 
-			return new PathGeometry() { Figures = { returnValue }};
+			return new PathGeometry() { Figures = { figure }};
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {

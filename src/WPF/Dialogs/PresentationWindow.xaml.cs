@@ -43,10 +43,9 @@ namespace AutoMate.Plugins.UI.WPF.Dialogs
 
         static PresentationBase()
         {
-            FrameworkPropertyMetadata myPropertyMetadata = new FrameworkPropertyMetadata();
             // Registered once per type in the static constructor with default metadata, so the
             // value starts as null.
-            ParentWindowProperty = DependencyProperty.Register("ParentWindow", typeof(Window), typeof(PresentationBase), myPropertyMetadata, null);
+            ParentWindowProperty = DependencyProperty.Register("ParentWindow", typeof(Window), typeof(PresentationBase), new FrameworkPropertyMetadata(), null);
         }
 
         #endregion Constructors
